@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Aga.Controls.Tree;
+using Zenranix.Modeler.UIFramework;
 using Zenranix.MprTool.Views;
 using Xunit;
 
@@ -18,6 +19,7 @@ namespace Zenranix.MprTool.Tests
 
     public MainFormTests()
     {
+      Dialogs.Init(form);
       form.Show();
       form.OpenMpr(TestProject.WriteMpr());
     }
@@ -93,6 +95,37 @@ namespace Zenranix.MprTool.Tests
       form.ImportXml("Data/project.xml");
       Assert.Equal(TestProject.Id(1), Location.UnitID);
       Assert.Equal(TestProject.Id(1), Location.ObjectID);
+    }
+
+    [Fact]
+    public void FindUnitByIDSelectsTheUnitOrSaysWhyNot()
+    {
+      var dialogs = new System.Collections.Generic.List<string>();
+      var entry = "";
+      var timer = new Timer() { Interval = 100 };
+      timer.Tick += (sender, e) =>
+      {
+        var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != form);
+        if (dialog == null)
+          return;
+        dialogs.Add(dialog.Text);
+        if (dialog is UIFrameworkForm)
+          Find<TextBox>(dialog).Text = entry;
+        ((IButtonControl)dialog.AcceptButton).PerformClick();
+      };
+      timer.Start();
+
+      foreach (var id in new[] { "xyz", "", TestProject.Id(77).ToString(), TestProject.PageHome.ToString() })
+      {
+        entry = id;
+        ((ToolStripMenuItem)Find<MenuStrip>(form).Items[1]).DropDownItems[0].PerformClick();
+      }
+      timer.Dispose();
+
+      Assert.Equal(new[] { "Find Unit By ID", "Error", "Find Unit By ID", "Error", "Find Unit By ID", "Information", "Find Unit By ID" }, dialogs);
+      Assert.Equal(TestProject.PageHome, ((MprUnitView)Tree<UnitExplorer>().SelectedNode.Tag).Unit.UnitID);
+      Assert.Equal(TestProject.PageHome, Location.UnitID);
+      Assert.Equal(TestProject.PageHome, Location.ObjectID);
     }
   }
 }
