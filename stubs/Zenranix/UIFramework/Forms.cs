@@ -27,8 +27,8 @@ namespace Zenranix.Modeler.UIFramework
   public class TextBoxSpec
   {
     internal readonly string Label;
-    internal Func<string> Getter = () => "";
-    internal Action<string> Setter = v => { };
+    internal Func<string> Getter;
+    internal Action<string> Setter;
 
     internal TextBoxSpec(string label)
     {
