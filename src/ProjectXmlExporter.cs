@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Zenranix.Modeler.Storage;
@@ -164,6 +165,11 @@ namespace Zenranix.MprTool
     private void WritePrimitiveValue(XElement propElement, object value, string name)
     {
       var encodedValue = EncodeValue(value, name);
+      // A null value, or one of a type not handled here, is written without Format, and the
+      // importer reads it back as null.
+      if (encodedValue == null)
+        return;
+
       propElement.SetAttributeValue("Format", encodedValue.Item1);
       propElement.Value = encodedValue.Item2;
     }
@@ -187,19 +193,19 @@ namespace Zenranix.MprTool
           return new Tuple<string, string>("Base64", Convert.ToBase64String(bytes));
         }
       }
-      else if (MprProperty.IsPointerProperty(name))
+      else if (value != null && MprProperty.IsPointerProperty(name))
       {
         return new Tuple<string, string>("Pointer", value.ToString());
       }
       else if (value is bool)
       {
-        // ToString uses the current culture, as do the Parse calls in the importer, so double and
-        // DateTime text reads back under the same culture.
         return new Tuple<string, string>("Boolean", value.ToString());
       }
       else if (value is double)
       {
-        return new Tuple<string, string>("Double", value.ToString());
+        // Double and DateTime text is culture invariant, as the importer reads it, so a file reads
+        // back on any machine. G17 keeps every digit that a double needs to read back the same.
+        return new Tuple<string, string>("Double", ((double)value).ToString("G17", CultureInfo.InvariantCulture));
       }
       else if (value is int)
       {
@@ -215,7 +221,9 @@ namespace Zenranix.MprTool
       }
       else if (value is DateTime)
       {
-        return new Tuple<string, string>("DateTime", value.ToString());
+        // The round-trip form in UTC keeps the fractional seconds, and the text is the same in any
+        // time zone.
+        return new Tuple<string, string>("DateTime", ((DateTime)value).ToUniversalTime().ToString("o", CultureInfo.InvariantCulture));
       }
       else
       {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Zenranix.Modeler.Storage;
@@ -212,6 +213,10 @@ namespace Zenranix.MprTool
 
     private object ReadPrimitiveValue(XElement propElement)
     {
+      // The exporter writes a null value without Format.
+      if (propElement.Attribute("Format") == null)
+        return null;
+
       var format = propElement.Attribute("Format").Value;
       var value = propElement.Value;
 
@@ -231,7 +236,7 @@ namespace Zenranix.MprTool
       }
       if (format == "Double")
       {
-        return double.Parse(value);
+        return double.Parse(value, CultureInfo.InvariantCulture);
       }
       else if (format == "Integer")
       {
@@ -247,7 +252,7 @@ namespace Zenranix.MprTool
       }
       else if (format == "DateTime")
       {
-        return DateTime.Parse(value);
+        return DateTime.Parse(value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
       }
       else
       {

@@ -34,7 +34,8 @@ namespace Zenranix.MprTool.Tests
     [Fact]
     public void ExportOfAnImportedXmlFileImportsTheSame()
     {
-      CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+      // A culture with a decimal comma: the file reads the same on any machine.
+      CultureInfo.CurrentCulture = new CultureInfo("de-DE");
       var exported = Path.GetTempFileName();
 
       new ProjectXmlExporter(exported, new ProjectXmlImporter("Data/project.xml").ImportXml(this)).ExportXml(this);
