@@ -22,6 +22,7 @@ namespace Zenranix.MprTool
 
     public void Clear()
     {
+      unitView = null;
       trvObjects.Model = null;
     }
 

@@ -17,6 +17,7 @@ namespace Zenranix.MprTool
 
     public void Clear()
     {
+      objectView = null;
       propertyGrid.SelectedObject = null;
     }
 
