@@ -30,12 +30,12 @@ namespace Zenranix.MprTool
     /// Passing the view already shown returns early, so the tree and its current selection stay as
     /// they are. Otherwise the tree is rebuilt and the root contents node is selected.
     /// </summary>
-    public void Init(MprUnitView _unitView)
+    public void Init(MprUnitView unitView)
     {
-      if (unitView == _unitView)
+      if (this.unitView == unitView)
         return;
 
-      unitView = _unitView;
+      this.unitView = unitView;
       FillTree();
 
       // The model's root level always holds the unit's contents object, so the tree has at least
@@ -111,11 +111,11 @@ namespace Zenranix.MprTool
     /// </summary>
     private class TreeModel : TreeModelBase
     {
-      private readonly MprUnitView unit;
+      private readonly MprUnitView unitView;
 
-      public TreeModel(MprUnitView unit)
+      public TreeModel(MprUnitView unitView)
       {
-        this.unit = unit;
+        this.unitView = unitView;
       }
 
       public override IEnumerable GetChildren(TreePath treePath)
@@ -123,7 +123,7 @@ namespace Zenranix.MprTool
         if (treePath.IsEmpty())
         {
           var resultList = new List<MprObjectView>();
-          resultList.Add(unit.ContentsView);
+          resultList.Add(unitView.ContentsView);
 
           return resultList;
         }

@@ -97,12 +97,12 @@ namespace Zenranix.MprTool
 
         private void trvUnits_SelectionChanged(object sender, EventArgs e)
         {
-            var mprUnitView = trvUnits.SelectedNode;
+            var selectedNode = trvUnits.SelectedNode;
 
             // Clearing the selection or selecting an untagged node raises no event.
-            if (SelectionChanged != null && mprUnitView != null && mprUnitView.Tag is MprUnitView)
+            if (SelectionChanged != null && selectedNode != null && selectedNode.Tag is MprUnitView)
             {
-                SelectionChanged((MprUnitView) mprUnitView.Tag);
+                SelectionChanged((MprUnitView) selectedNode.Tag);
             }
         }
 
