@@ -31,13 +31,13 @@ namespace Zenranix.MprTool.Views
         /// </summary>
         private static string GetCaption(MprUnit unit)
         {
-            var type = ((JValue)unit.RawContents["$Type"])?.Value;
-            var ttype = type == null ? "" : Convert.ToString(type);
-            var split = ttype.Split('$');
-            var type1 = split.Length == 2 ? split[1] : "";
-            var name = ((JValue)unit.RawContents["Name"])?.Value;
-            var sname = name == null ? "" : Convert.ToString(name);
-            return type1 + (sname == "" ? "" : " '" + sname + "'");
+            var typeValue = ((JValue)unit.RawContents["$Type"])?.Value;
+            var fullType = typeValue == null ? "" : Convert.ToString(typeValue);
+            var split = fullType.Split('$');
+            var type = split.Length == 2 ? split[1] : "";
+            var nameValue = ((JValue)unit.RawContents["Name"])?.Value;
+            var name = nameValue == null ? "" : Convert.ToString(nameValue);
+            return type + (name == "" ? "" : " '" + name + "'");
         }
 
         /// <summary>
