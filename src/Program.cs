@@ -70,9 +70,9 @@ namespace Zenranix.MprTool
         {
           // The exception's own message lacks the loader details, so the first loader exception is
           // logged as well.
-          var liEx = (ReflectionTypeLoadException)ex;
-          var subEx = liEx.LoaderExceptions.FirstOrDefault();
-          logger.ErrorException("A typeload error occurred while running the MprTool.", subEx);
+          var typeLoadException = (ReflectionTypeLoadException)ex;
+          var loaderException = typeLoadException.LoaderExceptions.FirstOrDefault();
+          logger.ErrorException("A typeload error occurred while running the MprTool.", loaderException);
         }
       }
     }
