@@ -80,20 +80,20 @@ namespace Zenranix.MprTool
       var xml = new XElement("ContentsConflicts");
       unitElement.Add(xml);
 
-      foreach (var conflitItem in unit.ContentsConflicts)
+      foreach (var conflictItem in unit.ContentsConflicts)
       {
         var item = new XElement("ContentsConflictItem");
         xml.Add(item);
-        item.SetAttributeValue("ID", conflitItem.ID);
-        item.SetAttributeValue("HeadModification", conflitItem.HeadModification);
-        item.SetAttributeValue("MineModification", conflitItem.MineModification);
+        item.SetAttributeValue("ID", conflictItem.ID);
+        item.SetAttributeValue("HeadModification", conflictItem.HeadModification);
+        item.SetAttributeValue("MineModification", conflictItem.MineModification);
       }
     }
 
-    private void WriteObjectXml(XElement unitElement, MprObject mprObject)
+    private void WriteObjectXml(XElement parentElement, MprObject mprObject)
     {
       var xml = new XElement("MprObject");
-      unitElement.Add(xml);
+      parentElement.Add(xml);
       xml.SetAttributeValue("ID", mprObject.ID);
       xml.SetAttributeValue("Type", mprObject.Type);
       foreach (var property in mprObject.Properties)

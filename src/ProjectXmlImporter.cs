@@ -91,8 +91,8 @@ namespace Zenranix.MprTool
         var mineModificationStr = item.Attribute("MineModification").Value;
         var mineModification = (ModificationType)Enum.Parse(typeof(ModificationType), mineModificationStr);
 
-        var conflitItem = new ContentsConflictItem(new Guid(id), headModification, mineModification);
-        result.Add(conflitItem);
+        var conflictItem = new ContentsConflictItem(new Guid(id), headModification, mineModification);
+        result.Add(conflictItem);
       }
 
       return result;
@@ -146,9 +146,9 @@ namespace Zenranix.MprTool
       var propName = propElement.Attribute("Name").Value;
 
       var isMergeable = false;
-      var isMergeableAttributeValue = propElement.Attribute("IsMergeable");
-      if (isMergeableAttributeValue != null)
-        isMergeable = bool.Parse(isMergeableAttributeValue.Value);
+      var isMergeableAttribute = propElement.Attribute("IsMergeable");
+      if (isMergeableAttribute != null)
+        isMergeable = bool.Parse(isMergeableAttribute.Value);
 
       object value;
       // List
@@ -159,30 +159,30 @@ namespace Zenranix.MprTool
         // Primitive list
         if (isPrimitive)
         {
-          var listValueElement = new List<object>();
+          var values = new List<object>();
 
           foreach (var item in itemElements)
           {
             var listValue = ReadPrimitiveValue(item);
-            listValueElement.Add(listValue);
+            values.Add(listValue);
           }
 
-          value = listValueElement;
+          value = values;
         }
         // Object list
         else
         {
-          var listValueElement = new List<MprObject>();
+          var values = new List<MprObject>();
 
           foreach (var item in itemElements)
           {
             // An Item without an MprObject child adds a null entry to the list.
             var itemElement = item.Element("MprObject");
             var listValue = ReadObjectXml(itemElement);
-            listValueElement.Add(listValue);
+            values.Add(listValue);
           }
 
-          value = listValueElement;
+          value = values;
         }
       }
       // Singular
