@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Zenranix.Common;
 using Zenranix.Modeler.UIFramework;
-using Zenranix.MprTool.Find;
 
 namespace Zenranix.MprTool.Find
 {
